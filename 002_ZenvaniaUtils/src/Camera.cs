@@ -179,7 +179,7 @@ namespace Zenvania.Utils
             cameraVec *= multiplier;
 
             // Moves position and target together, so the view direction is unchanged.
-            MoveCameraAndLookat(_cameraPosition + cameraVec);
+            MoveCameraAndLookat(cameraVec);
         }
         /// <summary>
         /// Strafes the camera left
@@ -201,7 +201,7 @@ namespace Zenvania.Utils
             
             cameraVec *= multiplier;
 
-            MoveCameraAndLookat(_cameraPosition + cameraVec);
+            MoveCameraAndLookat(cameraVec);
         }
         /// <summary>
         /// Moves the camera and it's lookat direction
