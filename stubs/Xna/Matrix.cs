@@ -32,6 +32,21 @@ namespace Microsoft.Xna.Framework
             return m;
         }
 
+        public static Matrix CreateRotationZ(float radians)
+        {
+            float c = (float)Math.Cos(radians), s = (float)Math.Sin(radians);
+            Matrix m = Identity;
+            m.M11 = c; m.M12 = s; m.M21 = -s; m.M22 = c;
+            return m;
+        }
+
+        public static Matrix CreateTranslation(Vector3 position)
+        {
+            Matrix m = Identity;
+            m.M41 = position.X; m.M42 = position.Y; m.M43 = position.Z;
+            return m;
+        }
+
         public static void CreateLookAt(ref Vector3 cameraPosition, ref Vector3 cameraTarget, ref Vector3 cameraUpVector, out Matrix result)
         {
             Vector3 z = Vector3.Normalize(cameraPosition - cameraTarget);

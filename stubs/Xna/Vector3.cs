@@ -8,9 +8,15 @@ namespace Microsoft.Xna.Framework
         public float X, Y, Z;
 
         public Vector3(float x, float y, float z) { X = x; Y = y; Z = z; }
+        public Vector3(Vector2 value, float z) { X = value.X; Y = value.Y; Z = z; }
 
         public static Vector3 Zero { get { return new Vector3(0, 0, 0); } }
         public static Vector3 Up { get { return new Vector3(0, 1, 0); } }
+        public static Vector3 UnitX { get { return new Vector3(1, 0, 0); } }
+        public static Vector3 UnitY { get { return new Vector3(0, 1, 0); } }
+        public static Vector3 UnitZ { get { return new Vector3(0, 0, 1); } }
+        public static Vector3 Right { get { return new Vector3(1, 0, 0); } }
+        public static Vector3 Forward { get { return new Vector3(0, 0, -1); } }
 
         public static Vector3 Cross(Vector3 a, Vector3 b)
         {
@@ -31,6 +37,12 @@ namespace Microsoft.Xna.Framework
                 position.X * m.M11 + position.Y * m.M21 + position.Z * m.M31 + m.M41,
                 position.X * m.M12 + position.Y * m.M22 + position.Z * m.M32 + m.M42,
                 position.X * m.M13 + position.Y * m.M23 + position.Z * m.M33 + m.M43);
+        }
+
+        public static void Transform(Vector3[] sourceArray, ref Matrix matrix, Vector3[] destinationArray)
+        {
+            for (int i = 0; i < sourceArray.Length; i++)
+                Transform(ref sourceArray[i], ref matrix, out destinationArray[i]);
         }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.X + b.X, a.Y + b.Y, a.Z + b.Z); }

@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Zenvania.Solar.ParticleEngine.Settings;
 using Zenvania.Solar.ParticleEngine.Utils;
 
 namespace Zenvania.Solar.ParticleEngine.Emitters
@@ -87,7 +86,7 @@ namespace Zenvania.Solar.ParticleEngine.Emitters
                 // been added.
                 Vector2.Transform(ref p, ref EmitterTypeSettings.mRot, out p);
 
-                if (RotateVelocity)
+                if (EmitterTypeSettings.RotateVelocity)
                     Vector2.Transform(ref v, ref EmitterTypeSettings.mRot, out v);
             }
 
@@ -170,7 +169,7 @@ namespace Zenvania.Solar.ParticleEngine.Emitters
 
                 // The outward velocity was built from the unrotated point, so unless
                 // RotateVelocity is set it no longer lines up with the rotated edge.
-                if (RotateVelocity)
+                if (EmitterTypeSettings.RotateVelocity)
                     Vector2.Transform(ref v, ref EmitterTypeSettings.mRot, out v);
             }
 
