@@ -7,7 +7,6 @@ namespace Zenvania.Solar.ParticleEngine.Collections
     /// </summary>
     public class EmitterInfo
     {
-        public string EmitterName;
         public EmitterSettings Settings;
         public EmitterTypeSettings EmitterTypeSettings;
     }

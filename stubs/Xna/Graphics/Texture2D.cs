@@ -1,5 +1,7 @@
 // Stand-in for XNA 4.0: textures, only the members this project calls. A texture keeps its size.
 using System;
+using System.Drawing;
+using System.IO;
 
 namespace Microsoft.Xna.Framework.Graphics
 {
@@ -14,6 +16,15 @@ namespace Microsoft.Xna.Framework.Graphics
         {
             Width = width;
             Height = height;
+        }
+
+        /// <summary>
+        /// Reads the image's size with System.Drawing.
+        /// </summary>
+        public static Texture2D FromStream(GraphicsDevice graphicsDevice, Stream stream)
+        {
+            using (var image = Image.FromStream(stream))
+                return new Texture2D(graphicsDevice, image.Width, image.Height);
         }
 
         public int Width { get; private set; }
