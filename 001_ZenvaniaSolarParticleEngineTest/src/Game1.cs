@@ -1,14 +1,9 @@
 using System.Collections.Generic;
 using System.Text;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
-using Microsoft.Xna.Framework.Storage;
-using Microsoft.Xna.Framework.Media;
 
 using Zenvania.Solar.ParticleEngine;
 using Zenvania.Solar.ParticleEngine.Data;
@@ -63,8 +58,8 @@ namespace Zenvania.Solar.ParticleEngineTest
             IsFixedTimeStep = false;
             graphics.SynchronizeWithVerticalRetrace = false;
             // Strings for 0 to 9999 are built once so drawing the frame rate allocates no new
-            // string each frame. A rate of 10000 or more has no entry and throws
-            // KeyNotFoundException.
+            // string each frame. A rate of 10000 or more has no entry and is formatted when
+            // drawn.
             for (int i = 0; i < 10000; i++)
             {
                 numbers.Add(i, i.ToString());
@@ -85,7 +80,7 @@ namespace Zenvania.Solar.ParticleEngineTest
             camera.AspectRatio = GraphicsDevice.Viewport.AspectRatio;
             camera.Position = new Vector3(0.0f, 0.0f, 100.0f);
             camera.Target = Vector3.Zero;
-            camera.FieldOfView = 45.0f;
+            camera.FieldOfView = MathHelper.ToRadians(45.0f);
             camera.NearPlane = 1.0f;
             camera.FarPlane = 10000;
             // Matrix is a struct, so the importer receives copies of the matrices as they are now.
@@ -163,7 +158,7 @@ namespace Zenvania.Solar.ParticleEngineTest
             
             spriteBatch.Begin();
             // fpsDraw starts at 0, so "0" shows until the first full second has been measured.
-            spriteBatch.DrawString(font, numbers[fpsDraw], Vector2.One * 20, Color.Yellow);
+            spriteBatch.DrawString(font, fpsDraw < numbers.Count ? numbers[fpsDraw] : fpsDraw.ToString(), Vector2.One * 20, Color.Yellow);
             
             spriteBatch.End();
             

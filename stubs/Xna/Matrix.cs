@@ -78,6 +78,13 @@ namespace Microsoft.Xna.Framework
             };
         }
 
+        public static Matrix CreatePerspectiveFieldOfView(float fieldOfView, float aspectRatio, float nearPlaneDistance, float farPlaneDistance)
+        {
+            Matrix result;
+            CreatePerspectiveFieldOfView(fieldOfView, aspectRatio, nearPlaneDistance, farPlaneDistance, out result);
+            return result;
+        }
+
         public static void Multiply(ref Matrix a, ref Matrix b, out Matrix result)
         {
             float[] l = a.ToArray(), r = b.ToArray(), p = new float[16];
