@@ -1,8 +1,10 @@
 // Stand-in for XNA 4.0: Microsoft.Xna.Framework.Color, only the members this project calls.
 using System;
+using System.ComponentModel;
 
 namespace Microsoft.Xna.Framework
 {
+    [TypeConverter(typeof(Design.ColorConverter))]
     public struct Color
     {
         public byte R { get; set; }

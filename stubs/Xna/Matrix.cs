@@ -95,6 +95,42 @@ namespace Microsoft.Xna.Framework
             result = FromArray(p);
         }
 
+        public static Matrix Invert(Matrix matrix)
+        {
+            // Gauss-Jordan elimination with partial pivoting.
+            float[] a = matrix.ToArray(), inverse = Identity.ToArray();
+            for (int col = 0; col < 4; col++)
+            {
+                int pivot = col;
+                for (int row = col + 1; row < 4; row++)
+                    if (Math.Abs(a[row * 4 + col]) > Math.Abs(a[pivot * 4 + col]))
+                        pivot = row;
+                for (int k = 0; k < 4; k++)
+                {
+                    float t = a[col * 4 + k]; a[col * 4 + k] = a[pivot * 4 + k]; a[pivot * 4 + k] = t;
+                    t = inverse[col * 4 + k]; inverse[col * 4 + k] = inverse[pivot * 4 + k]; inverse[pivot * 4 + k] = t;
+                }
+                float scale = 1f / a[col * 4 + col];
+                for (int k = 0; k < 4; k++)
+                {
+                    a[col * 4 + k] *= scale;
+                    inverse[col * 4 + k] *= scale;
+                }
+                for (int row = 0; row < 4; row++)
+                {
+                    float factor = a[row * 4 + col];
+                    if (row == col || factor == 0)
+                        continue;
+                    for (int k = 0; k < 4; k++)
+                    {
+                        a[row * 4 + k] -= factor * a[col * 4 + k];
+                        inverse[row * 4 + k] -= factor * inverse[col * 4 + k];
+                    }
+                }
+            }
+            return FromArray(inverse);
+        }
+
         public static Matrix operator *(Matrix a, Matrix b)
         {
             Matrix result;

@@ -1,8 +1,10 @@
 // Stand-in for XNA 4.0: Microsoft.Xna.Framework.Vector3, only the members this project calls.
 using System;
+using System.ComponentModel;
 
 namespace Microsoft.Xna.Framework
 {
+    [TypeConverter(typeof(Design.Vector3Converter))]
     public struct Vector3 : IEquatable<Vector3>
     {
         public float X, Y, Z;

@@ -13,8 +13,9 @@ using Zenvania.Solar.ParticleEngine.Emitters;
 namespace Zenvania.Solar.ParticleEffectEditor
 {
 	/// <summary>
-	/// Preview pane. Application.Idle invalidates it, so Draw runs as a continuous loop and steps
-	/// the emitters by the time since the previous frame.
+	/// Preview pane. A timer invalidates it every 15 ms (under Mono an Application.Idle loop starves
+	/// every other paint and timer), so Draw runs as a continuous loop and steps the emitters by the
+	/// time since the previous frame.
 	/// </summary>
 	class ModelViewerControl : WinFormsGraphicsDevice.GraphicsDeviceControl
 	{
@@ -133,7 +134,7 @@ namespace Zenvania.Solar.ParticleEffectEditor
 				OffsetVPC[i].Color = Color.Magenta;
 			}
 
-			Application.Idle += (e, i_) => Invalidate();
+			new Timer { Interval = 15, Enabled = true }.Tick += (e, i_) => Invalidate();
 		}
 
 		public void ResetCamera()

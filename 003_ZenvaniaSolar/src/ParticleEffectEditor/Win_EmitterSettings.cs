@@ -266,7 +266,7 @@ namespace Zenvania.Solar.ParticleEffectEditor
         /// </summary>
         public EmitterType EmitterType { get { return _emitterType; } }
 
-        public Win_EmitterTypeSettings() { _emitterType = EmitterType.POINT; }
+        public Win_EmitterTypeSettings() { _emitterType = EmitterType.Point; }
         public Win_EmitterTypeSettings(EmitterType et) { _emitterType = et; }
     }
 
@@ -274,7 +274,7 @@ namespace Zenvania.Solar.ParticleEffectEditor
     {
         public bool EllipticalVelocity { get; set; }
 
-        public Win_PointEmitterTypeSettings():base(EmitterType.POINT) { EllipticalVelocity = true; }
+        public Win_PointEmitterTypeSettings():base(EmitterType.Point) { EllipticalVelocity = true; }
     }
 
     public class Win_CircleEmitterTypeSettings : Win_EmitterTypeSettings
@@ -287,14 +287,14 @@ namespace Zenvania.Solar.ParticleEffectEditor
         public float StartAngle { get; set; }
         public float EndAngle { get; set; }
 
-        public Win_CircleEmitterTypeSettings() : base(EmitterType.CIRCLE)
+        public Win_CircleEmitterTypeSettings() : base(EmitterType.Circle)
         {
             Radius = 0;
             RadiateOutward = true;
             StartAngle = 0;
             EndAngle = 0;
         }
-        public Win_CircleEmitterTypeSettings(float radius, bool radiateOutward) : base(EmitterType.CIRCLE)
+        public Win_CircleEmitterTypeSettings(float radius, bool radiateOutward) : base(EmitterType.Circle)
         {
             Radius = radius;
             RadiateOutward = radiateOutward;
@@ -380,7 +380,7 @@ namespace Zenvania.Solar.ParticleEffectEditor
                     _radiateOutward = value;
             } 
         }
-        public Win_RectangleEmitterTypeSettings() : base(EmitterType.RECTANGLE)
+        public Win_RectangleEmitterTypeSettings() : base(EmitterType.Rectangle)
         {
             Rectangle = new RectangleF(Vector2.Zero, 0, Vector2.Zero);
             Rotation = 0;
@@ -388,7 +388,7 @@ namespace Zenvania.Solar.ParticleEffectEditor
             // This also leaves RadiateOutward false.
             CreateOnEdge = false;
         }
-        public Win_RectangleEmitterTypeSettings(RectangleF rec, float rot, bool rv) : base(EmitterType.RECTANGLE)
+        public Win_RectangleEmitterTypeSettings(RectangleF rec, float rot, bool rv) : base(EmitterType.Rectangle)
         {
             Rectangle = rec;
             Rotation = rot;
@@ -435,14 +435,14 @@ namespace Zenvania.Solar.ParticleEffectEditor
         public float Rotation { get { return _rotation; } set { _rotation = value; } }
         public bool PerpendicularVelocity { get; set; }
 
-        public Win_LineEmitterTypeSettings() : base(EmitterType.LINE)
+        public Win_LineEmitterTypeSettings() : base(EmitterType.Line)
         {
             LineLength = 0;
             Rotation = 0;
             PerpendicularVelocity = true;
         }
 
-        public Win_LineEmitterTypeSettings(float lineLength, float rotation, bool pv) : base(EmitterType.LINE)
+        public Win_LineEmitterTypeSettings(float lineLength, float rotation, bool pv) : base(EmitterType.Line)
         {
             LineLength = lineLength;
             Rotation = rotation;

@@ -16,5 +16,17 @@ namespace Microsoft.Xna.Framework.Graphics
         public float MaxDepth { get; set; }
 
         public float AspectRatio { get { return Height == 0 ? 0 : (float)Width / Height; } }
+
+        /// <summary>
+        /// The world point that source (pixels, and depth from MinDepth to MaxDepth) was projected from.
+        /// </summary>
+        public Vector3 Unproject(Vector3 source, Matrix projection, Matrix view, Matrix world)
+        {
+            Matrix inverse = Matrix.Invert(world * view * projection);
+            Vector3 clip = new Vector3((source.X - X) / Width * 2 - 1, 1 - (source.Y - Y) / Height * 2, (source.Z - MinDepth) / (MaxDepth - MinDepth));
+            Vector3 result;
+            Vector3.Transform(ref clip, ref inverse, out result);
+            return result / (clip.X * inverse.M14 + clip.Y * inverse.M24 + clip.Z * inverse.M34 + inverse.M44);
+        }
     }
 }

@@ -1,6 +1,8 @@
-// Stand-in for XNA 4.0: keyboard and game pad input, only the members this project calls. The
-// keyboard gives the keys held in the game window; no game pad is connected.
+// Stand-in for XNA 4.0: keyboard, mouse and game pad input, only the members this project calls.
+// The keyboard gives the keys held in the game window; the mouse gives the cursor in screen
+// coordinates, as XNA does when no window handle is set; no game pad is connected.
 using System.Collections.Generic;
+using System.Windows.Forms;
 
 namespace Microsoft.Xna.Framework.Input
 {
@@ -35,6 +37,29 @@ namespace Microsoft.Xna.Framework.Input
         internal KeyboardState(HashSet<Keys> held) { this.held = held; }
 
         public bool IsKeyDown(Keys key) { return held != null && held.Contains(key); }
+    }
+
+    public static class Mouse
+    {
+        public static MouseState GetState()
+        {
+            var cursor = Cursor.Position;
+            return new MouseState(cursor.X, cursor.Y, (Control.MouseButtons & MouseButtons.Left) != 0 ? ButtonState.Pressed : ButtonState.Released);
+        }
+    }
+
+    public struct MouseState
+    {
+        public MouseState(int x, int y, ButtonState leftButton) : this()
+        {
+            X = x;
+            Y = y;
+            LeftButton = leftButton;
+        }
+
+        public int X { get; private set; }
+        public int Y { get; private set; }
+        public ButtonState LeftButton { get; private set; }
     }
 
     public static class GamePad
