@@ -20,7 +20,9 @@ namespace Zenvania.Tests
     {
         public GraphicsDevice GraphicsDevice { get; } = new GraphicsDevice(GraphicsAdapter.DefaultAdapter, GraphicsProfile.HiDef,
             new PresentationParameters { BackBufferWidth = 800, BackBufferHeight = 600 });
+#pragma warning disable 67
         public event EventHandler<EventArgs> DeviceCreated, DeviceDisposing, DeviceReset, DeviceResetting;
+#pragma warning restore 67
         public object GetService(Type serviceType) { return serviceType == typeof(IGraphicsDeviceService) ? this : null; }
     }
 

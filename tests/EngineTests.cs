@@ -48,8 +48,10 @@ namespace Zenvania.Tests
         [Fact]
         public void EachShapeEmitsParticlesThatLieOnIt()
         {
+            // Updated for 1.05 s at 10 a second, then drawn; the rectangle in a burst of 20.
             var point = Point(Settings());
-            point.Trigger(20);
+            point.Update(1.05f);
+            Assert.Equal(10, Drawn(point).Length);
             foreach (var p in Drawn(point))
             {
                 Assert.Equal(At, p.Position);
@@ -58,7 +60,7 @@ namespace Zenvania.Tests
 
             var circle = new CircleEmitter(device, effect, Settings(), null, 10, 3, true, Matrix.Identity, Matrix.Identity) { Position = At };
             circle.EmitterTypeSettings.EndAngle = MathHelper.ToRadians(90);
-            circle.Trigger(20);
+            circle.Update(1.05f);
             foreach (var p in Drawn(circle))
             {
                 Vector3 outward = p.Position - At;
@@ -69,7 +71,7 @@ namespace Zenvania.Tests
             }
 
             var line = new LineEmitter(device, effect, Settings(), null, 10, 10, MathHelper.ToRadians(90), true, Matrix.Identity, Matrix.Identity) { Position = At };
-            line.Trigger(20);
+            line.Update(1.05f);
             foreach (var p in Drawn(line))
             {
                 Near(At.X, p.Position.X);

@@ -88,7 +88,7 @@ namespace Zenvania.Solar.ParticleEngine
         /// <summary>
         /// Moves time on and retires the particles that have lived FadeIn + FadeOut seconds.
         /// </summary>
-        public void Update(float dt)
+        internal void Update(float dt)
         {
             _currentTime += dt;
             for (int i = _liveParticles - 1; i >= 0; i--)
@@ -102,7 +102,7 @@ namespace Zenvania.Solar.ParticleEngine
             }
         }
 
-        public void Draw()
+        internal void Draw()
         {
             if (_liveParticles == 0)
                 return;
@@ -149,7 +149,7 @@ namespace Zenvania.Solar.ParticleEngine
             }
         }
 
-        public void Dispose()
+        internal void Dispose()
         {
             _vertexBuffer.Dispose();
         }
