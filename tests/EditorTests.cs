@@ -13,7 +13,6 @@ using Point = System.Drawing.Point;
 
 namespace Zenvania.Tests
 {
-    [Collection("Windows")]
     public class EditorTests : IDisposable
     {
         readonly MainForm form = new MainForm();

@@ -7,15 +7,11 @@ using Xunit;
 using Zenvania.Solar.ParticleEngine.Collections;
 using Zenvania.Solar.ParticleEngineTest;
 
+// Windows open one at a time, and the engine's random numbers are drawn on one thread, as in a game.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Zenvania.Tests
 {
-    /// <summary>
-    /// Tests that open windows run one at a time.
-    /// </summary>
-    [CollectionDefinition("Windows", DisableParallelization = true)]
-    public class WindowsCollection { }
-
-    [Collection("Windows")]
     public class GameTests
     {
         /// <summary>
