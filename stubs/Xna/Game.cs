@@ -146,8 +146,6 @@ namespace Microsoft.Xna.Framework
                 DeviceWindowHandle = windowHandle,
                 PresentationInterval = SynchronizeWithVerticalRetrace ? PresentInterval.One : PresentInterval.Immediate
             });
-            if (DeviceCreated != null)
-                DeviceCreated(this, EventArgs.Empty);
         }
     }
 

@@ -269,8 +269,8 @@ namespace Zenvania.Solar.ParticleEffectEditor
             EmitterList.Items.Clear();
             foreach (Emitter emitter in Collection)
                 EmitterList.Items.Add(emitter.EmitterName);
+            // Clearing the list, then selecting, shows the selected emitter in the grids.
             EmitterList.SelectedIndex = selected;
-            ShowSelectedEmitter();
         }
 
         void RefreshTextureList()
