@@ -1,3 +1,4 @@
+using System;
 using Microsoft.Xna.Framework;
 using Xunit;
 using Zenvania.Utils;
@@ -80,6 +81,29 @@ namespace Zenvania.Tests
             camera.ZoomCamera(40);
             Near(new Vector3(0, 0, -30), camera.Position);
             Assert.Equal(before, camera.ViewMatrix);
+        }
+
+        /// <summary>
+        /// The game's and the editor's own Camera class, whose FieldOfView is in degrees.
+        /// </summary>
+        [Theory]
+        [InlineData(typeof(Zenvania.Solar.ParticleEngineTest.Game1))]
+        [InlineData(typeof(Zenvania.Solar.ParticleEffectEditor.MainForm))]
+        public void TheProgramsOwnCameraSeesFortyFiveDegreesAtTheViewportsShapeAndStrafesOneStep(Type program)
+        {
+            Type type = program.Assembly.GetType("Zenvania.Solar.ParticleEngineTest.Camera");
+            object camera = Activator.CreateInstance(type, new Vector2(800, 600), "test");
+            Func<string, object> get = name => type.GetProperty(name).GetValue(camera);
+            type.GetMethod("UpdateMatricies").Invoke(camera, null);
+            var projection = (Matrix)get("ProjectionMatrix");
+            Assert.Equal(1f / (float)System.Math.Tan(System.Math.PI / 8), projection.M22, 4);
+            Assert.Equal(projection.M22 * 600 / 800, projection.M11, 4);
+
+            type.GetProperty("Position").SetValue(camera, new Vector3(5, 0, -30));
+            type.GetProperty("Target").SetValue(camera, new Vector3(5, 0, 0));
+            type.GetMethod("StrafeCameraRight", new[] { typeof(float) }).Invoke(camera, new object[] { 1f });
+            Near(new Vector3(4, 0, -30), (Vector3)get("Position"));
+            Near(new Vector3(4, 0, 0), (Vector3)get("Target"));
         }
     }
 }

@@ -74,9 +74,9 @@ namespace Zenvania.Solar.ParticleEngineTest
             set 
             { 
                 _size = value;
-                // The ratio is height over width, so an 800x600 viewport gives 0.75. A zero width
+                // The ratio is width over height, so an 800x600 viewport gives 1.33. A zero height
                 // divides by zero and yields infinity or NaN.
-                _aspectRatio = (float)_size.Y / (float)_size.X;
+                _aspectRatio = (float)_size.X / (float)_size.Y;
             }
         }
 
@@ -141,7 +141,7 @@ namespace Zenvania.Solar.ParticleEngineTest
             this.ViewportSize = vportSize;
             this.NearPlane = 1.0f;
             this.FarPlane = 1000.0f;
-            this.FieldOfView = MathHelper.ToRadians(45.0f);
+            this.FieldOfView = 45.0f;
             this.Name = cameraName;
             this._upDirection = Vector3.Up;
         }
@@ -169,7 +169,7 @@ namespace Zenvania.Solar.ParticleEngineTest
 
             translatedCamera *= multiplier;
             
-            MoveCameraAndLookat(_cameraPosition + translatedCamera);
+            MoveCameraAndLookat(translatedCamera);
         }
 
         public void StrafeCameraLeft()
@@ -189,7 +189,7 @@ namespace Zenvania.Solar.ParticleEngineTest
 
             translatedCamera *= multiplier;
 
-            MoveCameraAndLookat(_cameraPosition + translatedCamera);
+            MoveCameraAndLookat(translatedCamera);
         }
 
         public void MoveCameraAndLookat(Vector3 direction)

@@ -37,10 +37,10 @@ namespace Zenvania.Solar.ParticleEngineTest
 		public float NearPlane { get { return _nearPlane; } set { _nearPlane = Math.Max(1.0f, value); } }
 		public float FarPlane { get { return _farPlane; } set { _farPlane = Math.Max(5.0f, value); } }
 		/// <summary>
-		/// This stores height / width, e.g. 800 by 600 gives 0.75, and does not rebuild the
+		/// This stores width / height, e.g. 800 by 600 gives 1.33, and does not rebuild the
 		/// projection.
 		/// </summary>
-		public Vector2 ViewportSize { get { return _size; } set { _size = value; _aspectRatio = _size.Y / _size.X; } }
+		public Vector2 ViewportSize { get { return _size; } set { _size = value; _aspectRatio = _size.X / _size.Y; } }
 		public float FieldOfView { get { return _fieldOfView; } set { _fieldOfView = value; } }
 		public string Name { get { return _name; } set { _name = value; } }
 		public Vector3 UpDirection { get { return _upDirection; } set { _upDirection = value; } }
@@ -61,7 +61,7 @@ namespace Zenvania.Solar.ParticleEngineTest
 			this.ViewportSize = vportSize;
 			this.NearPlane = 1.0f;
 			this.FarPlane = 1000.0f;
-			this.FieldOfView = MathHelper.ToRadians(45.0f);
+			this.FieldOfView = 45.0f;
 			this.Name = cameraName;
 
 			_upDirection = Vector3.Up;
