@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Microsoft.Xna.Framework;
 using Xunit;
 using Zenvania.Solar.ParticleEffectEditor;
-using Zenvania.Solar.ParticleEffectEditor.Serialization;
 using Zenvania.Solar.ParticleEngine.Emitters;
 using Point = System.Drawing.Point;
 
@@ -78,6 +77,9 @@ namespace Zenvania.Tests
             var shape = (Win_CircleEmitterTypeSettings)form.ShapeGrid.SelectedObject;
             shape.Radius = 7;
             shape.EndAngle = 90;
+            SettingsGrid.FadeIn = 3;
+            SettingsGrid.UseBlackHole = true;
+            SettingsGrid.BlackHole_Strength = 4;
             form.ApplyEdit();
 
             var after = Assert.IsType<CircleEmitter>(form.Collection[0]);
@@ -90,6 +92,10 @@ namespace Zenvania.Tests
             Assert.Equal(7, after.EmitterTypeSettings.Radius);
             Assert.Equal(Math.PI / 2, after.EmitterTypeSettings.EndAngle, 5);
             Assert.Equal("Ring", SettingsGrid.EmitterName);
+            Assert.Equal(new object[] { 3f, true, 4f }, new object[] { SettingsGrid.FadeIn, SettingsGrid.UseBlackHole, SettingsGrid.BlackHole_Strength });
+            after.Trigger(1);
+            after.Draw();
+            Assert.Equal(4, form.Effect.Parameters["BlackHoleStrength"].GetValueSingle());
         }
 
         [Fact]
@@ -135,7 +141,10 @@ namespace Zenvania.Tests
             var saved = form.Collection.ToList();
 
             string path = Path.Combine(folder, "effect.xml");
-            FileHandler.WriteFile(path, form.Collection);
+            form.SaveFile(Path.Combine(folder, "gone", "effect.xml"));
+            Assert.StartsWith("Cannot save", form.Status.Text);
+            form.SaveFile(path);
+            Assert.Equal(path, form.Status.Text);
             form.OpenFile(path);
 
             Assert.Equal(saved.Select(e => e.EmitterName + e.EmitterType), form.Collection.Select(e => e.EmitterName + e.EmitterType));
@@ -172,6 +181,19 @@ namespace Zenvania.Tests
             Assert.Equal(before, form.Collection);
             Assert.StartsWith("Cannot open " + path, form.Status.Text);
             Assert.Equal(new object[] { "Point 1" }, form.EmitterList.Items.Cast<object>());
+        }
+
+        [Fact]
+        public void APreviewDrawsBeforeItIsGivenAnEffect()
+        {
+            using (var window = new Form())
+            {
+                var preview = new ModelViewerControl { Dock = DockStyle.Fill };
+                window.Controls.Add(preview);
+                window.Show();
+                typeof(ModelViewerControl).GetMethod("Draw", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(preview, null);
+                Assert.Null(preview.EmitterCollection);
+            }
         }
 
         [Fact]

@@ -87,9 +87,10 @@ namespace Zenvania.Solar.ParticleEngine
         public Color BlendFactor = Color.White;
 
         /// <summary>
-        /// A point that pulls every particle toward it with BlackHole_Strength; RadialGravity speeds
-        /// each particle up along its own direction of travel.
+        /// While UseBlackHole is on, a point that pulls every particle toward it with
+        /// BlackHole_Strength; RadialGravity speeds each particle up along its own direction of travel.
         /// </summary>
+        public bool UseBlackHole;
         public Vector3 BlackHole_Position;
         public float BlackHole_Strength;
         public float RadialGravity;

@@ -119,7 +119,7 @@ namespace Zenvania.Solar.ParticleEngine
             parameters["EndVelocity"].SetValue(s.EndVelocity);
             parameters["Gravity"].SetValue(s.Gravity);
             parameters["BlackHolePosition"].SetValue(s.BlackHole_Position);
-            parameters["BlackHoleStrength"].SetValue(s.BlackHole_Strength);
+            parameters["BlackHoleStrength"].SetValue(s.UseBlackHole ? s.BlackHole_Strength : 0);
             parameters["RadialGravity"].SetValue(s.RadialGravity);
             parameters["MinColor"].SetValue(s.MinColor.ToVector4());
             parameters["MaxColor"].SetValue(s.MaxColor.ToVector4());

@@ -55,7 +55,7 @@ namespace Zenvania.Solar.ParticleEffectEditor
         {
             var file = new ToolStripMenuItem("&File");
             file.DropDownItems.Add("&Open...", null, (s, e) => { using (var d = new OpenFileDialog { Filter = "Effect files (*.xml)|*.xml" }) if (d.ShowDialog(this) == DialogResult.OK) OpenFile(d.FileName); });
-            file.DropDownItems.Add("&Save As...", null, (s, e) => { using (var d = new SaveFileDialog { Filter = "Effect files (*.xml)|*.xml" }) if (d.ShowDialog(this) == DialogResult.OK) FileHandler.WriteFile(d.FileName, Collection); });
+            file.DropDownItems.Add("&Save As...", null, (s, e) => { using (var d = new SaveFileDialog { Filter = "Effect files (*.xml)|*.xml" }) if (d.ShowDialog(this) == DialogResult.OK) SaveFile(d.FileName); });
             file.DropDownItems.Add("E&xit", null, (s, e) => Close());
 
             var emitter = new ToolStripMenuItem("&Emitter");
@@ -126,7 +126,7 @@ namespace Zenvania.Solar.ParticleEffectEditor
         }
 
         /// <summary>
-        /// Writes the grids back and makes the selected emitter again from them, as opening a file does.
+        /// Writes the grids back and makes the selected emitter again from every setting they hold.
         /// </summary>
         internal void ApplyEdit()
         {
@@ -144,14 +144,8 @@ namespace Zenvania.Solar.ParticleEffectEditor
                 case Win_RectangleEmitterTypeSettings rectangle: rectangle.GetEmitterTypeSettings((RectangleEmitterTypeSettings)shape); break;
                 case Win_PointEmitterTypeSettings point: ((PointEmitterTypeSettings)shape).EllipticalVelocity = point.EllipticalVelocity; break;
             }
-            // AssignSettings takes the name and Enabled from the emitter.
-            emitter.EmitterName = settings.EmitterName;
-            emitter.Enabled = settings.Enabled;
-            OutputSettings output = new OutputSettings();
-            output.AssignSettings(settings, shape, emitter);
-
             emitter.Dispose();
-            Collection[index] = CreateEmitter(output);
+            Collection[index] = CreateEmitter(settings, shape);
             Collection.Position = Collection.Position;
             RefreshEmitterList(index);
         }
@@ -197,6 +191,23 @@ namespace Zenvania.Solar.ParticleEffectEditor
             Collection.Position = Collection.Position;
             Status.Text = path;
             RefreshEmitterList(Collection.Count > 0 ? 0 : -1);
+        }
+
+        /// <summary>
+        /// Writes the collection to the file; a file that cannot be written shows its error.
+        /// </summary>
+        internal void SaveFile(string path)
+        {
+            try
+            {
+                FileHandler.WriteFile(path, Collection);
+            }
+            catch (Exception ex)
+            {
+                Status.Text = "Cannot save " + path + ": " + ex.Message;
+                return;
+            }
+            Status.Text = path;
         }
 
         Emitter CreateEmitter(OutputSettings output)

@@ -281,12 +281,13 @@ namespace Zenvania.Solar.ParticleEffectEditor
 				lineEffect.VertexColorEnabled = true;
 			}
 
-			if(ShowEmitterLocation)
+			lineEffect.Projection = Camera.ProjectionMatrix;
+			lineEffect.View = Camera.ViewMatrix;
+			lineEffect.World = Matrix.Identity;
+
+			if(ShowEmitterLocation && EmitterCollection != null)
 			{
 				SetCrosshairPosition(EmitterCollection.Position);
-				lineEffect.Projection = Camera.ProjectionMatrix;
-				lineEffect.View = Camera.ViewMatrix;
-				lineEffect.World = Matrix.Identity;
 
 				foreach (var pass in lineEffect.Techniques.SelectMany(technique => technique.Passes))
 				{
@@ -298,7 +299,7 @@ namespace Zenvania.Solar.ParticleEffectEditor
 				}
 			}
 
-			if(ShowOffsets)
+			if(ShowOffsets && EmitterCollection != null)
 			{
 				foreach (var pass in lineEffect.Techniques.SelectMany(technique => technique.Passes))
 				{

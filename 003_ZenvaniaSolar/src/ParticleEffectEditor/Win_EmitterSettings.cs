@@ -196,6 +196,7 @@ namespace Zenvania.Solar.ParticleEffectEditor
             RotationVariation= e.RotationVariation;
             TextureName= e.TextureName;
             Gravity = e.Gravity;
+            UseBlackHole = e.UseBlackHole;
             BlackHole_Position = e.BlackHole_Position;
             BlackHole_Strength = e.BlackHole_Strength;
             RadialGravity= e.RadialGravity;
@@ -247,6 +248,7 @@ namespace Zenvania.Solar.ParticleEffectEditor
             e.RotationVariation= RotationVariation;
             e.TextureName= TextureName;
             e.Gravity = Gravity;
+            e.UseBlackHole = UseBlackHole;
             e.BlackHole_Position = BlackHole_Position;
             e.BlackHole_Strength = BlackHole_Strength;
             e.RadialGravity = RadialGravity;

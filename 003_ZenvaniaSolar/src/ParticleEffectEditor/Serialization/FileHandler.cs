@@ -299,11 +299,7 @@ namespace Zenvania.Solar.ParticleEffectEditor.Serialization
                 bsog.Attributes["B"].Value = item.ParticleSystem.Settings.BlendFactor.B.ToString();
                 blendSettings.AppendChild(bsog);
             }
-            try
-            {
-                doc.Save(file);
-            }
-            catch (DirectoryNotFoundException) { }
+            doc.Save(file);
         }
 
         /// <summary>
