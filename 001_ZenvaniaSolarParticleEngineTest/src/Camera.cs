@@ -76,7 +76,7 @@ namespace Zenvania.Solar.ParticleEngineTest
                 _size = value;
                 // The ratio is width over height, so an 800x600 viewport gives 1.33. A zero height
                 // divides by zero and yields infinity or NaN.
-                _aspectRatio = (float)_size.X / (float)_size.Y;
+                _aspectRatio = _size.X / _size.Y;
             }
         }
 

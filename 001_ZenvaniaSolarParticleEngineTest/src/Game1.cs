@@ -171,7 +171,7 @@ namespace Zenvania.Solar.ParticleEngineTest
             {
                 // This is an average over at least one second. For example, 250 frames in 1.02 s
                 // shows 245.
-                fpsDraw = (int)(((float)fps) / fpsTime);
+                fpsDraw = (int)(fps / fpsTime);
                 fpsTime = 0.0f;
                 fps = 0;
             }

@@ -331,7 +331,7 @@ namespace Zenvania.Solar.ParticleEffectEditor
 			}
 			if (offsetBuffer.IsContentLost)
 			{
-				((VertexBuffer)offsetBuffer).SetData(OffsetVPC);
+				offsetBuffer.SetData(OffsetVPC);
 			}
 		}
 
@@ -349,7 +349,7 @@ namespace Zenvania.Solar.ParticleEffectEditor
 			}
 			if (vbuffer.IsContentLost)
 			{
-				((VertexBuffer)vbuffer).SetData(MarkerVPC);
+				vbuffer.SetData(MarkerVPC);
 			}
 		}
 	}

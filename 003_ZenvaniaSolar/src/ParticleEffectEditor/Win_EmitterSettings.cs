@@ -174,8 +174,8 @@ namespace Zenvania.Solar.ParticleEffectEditor
            
             // FromArgb takes alpha first, while the XNA colour exposes separate R, G, B and A. For
             // example, XNA (R 255, G 0, B 0, A 128) becomes FromArgb(128, 255, 0, 0).
-            MaxColor= System.Drawing.Color.FromArgb((int)e.MaxColor.A, (int)e.MaxColor.R, (int)e.MaxColor.G, (int)e.MaxColor.B);
-            MinColor = System.Drawing.Color.FromArgb((int)e.MinColor.A, (int)e.MinColor.R, (int)e.MinColor.G, (int)e.MinColor.B);
+            MaxColor= System.Drawing.Color.FromArgb(e.MaxColor.A, e.MaxColor.R, e.MaxColor.G, e.MaxColor.B);
+            MinColor = System.Drawing.Color.FromArgb(e.MinColor.A, e.MinColor.R, e.MinColor.G, e.MinColor.B);
             FadeIn= e.FadeIn;
             FadeOut= e.FadeOut;
             FadeMultiplierIn = e.FadeMultiplierIn;
@@ -228,8 +228,8 @@ namespace Zenvania.Solar.ParticleEffectEditor
           
             // The XNA constructor takes R, G, B, A in that order, the reverse of FromArgb's
             // alpha-first order. Channels from System.Drawing are already 0 to 255.
-            e.MaxColor= new Microsoft.Xna.Framework.Color((int)MaxColor.R, (int)MaxColor.G, (int)MaxColor.B, (int)MaxColor.A);
-            e.MinColor= new Microsoft.Xna.Framework.Color((int)MinColor.R, (int)MinColor.G, (int)MinColor.B, (int)MinColor.A );
+            e.MaxColor= new Microsoft.Xna.Framework.Color(MaxColor.R, MaxColor.G, MaxColor.B, MaxColor.A);
+            e.MinColor= new Microsoft.Xna.Framework.Color(MinColor.R, MinColor.G, MinColor.B, MinColor.A );
             e.FadeIn= FadeIn ;
             e.FadeOut= FadeOut;
             e.FadeMultiplierIn = FadeMultiplierIn;

@@ -354,7 +354,7 @@ namespace Zenvania.Solar.ParticleEffectEditor.Serialization
                             oSet.Enabled = bool.Parse(SettingNode.InnerText);
                             break;
                         case "Position":
-                            oSet.Offset = ParseVector3((XmlElement)SettingNode["Offset"]);
+                            oSet.Offset = ParseVector3(SettingNode["Offset"]);
                             break;
                         case "Velocity":
                             // Every child named in these grouped cases must be present. A missing
@@ -366,10 +366,10 @@ namespace Zenvania.Solar.ParticleEffectEditor.Serialization
                             oSet.MaxVerticalVelocity = float.Parse(SettingNode["MaxVertical"].InnerText);
                             oSet.EmitterVelocitySensitivity = float.Parse(SettingNode["Sensitivity"].InnerText);
                             oSet.EndVelocity = float.Parse(SettingNode["Falloff"].InnerText);
-                            oSet.Gravity = ParseVector3((XmlElement)SettingNode["Gravity"]);
+                            oSet.Gravity = ParseVector3(SettingNode["Gravity"]);
                             break;
                         case "Color":
-                            XmlElement node = (XmlElement)SettingNode["MinColor"];
+                            XmlElement node = SettingNode["MinColor"];
                             // Color is a value type, so assigning it to MinColor copies it.
                             // Reusing the variable for MaxColor below leaves MinColor unchanged.
                             Color color = new Color();
@@ -378,7 +378,7 @@ namespace Zenvania.Solar.ParticleEffectEditor.Serialization
                             color.G = byte.Parse(node.Attributes["G"].Value);
                             color.B = byte.Parse(node.Attributes["B"].Value);
                             oSet.MinColor = color;
-                            node = (XmlElement)SettingNode["MaxColor"];
+                            node = SettingNode["MaxColor"];
                             color.A = byte.Parse(node.Attributes["A"].Value);
                             color.R = byte.Parse(node.Attributes["R"].Value);
                             color.G = byte.Parse(node.Attributes["G"].Value);
@@ -402,7 +402,7 @@ namespace Zenvania.Solar.ParticleEffectEditor.Serialization
                             oSet.ColorBlendFunction = (BlendFunction)System.Enum.Parse(typeof(BlendFunction), SettingNode["ColorBlendFunction"].InnerText);
                             oSet.ColorDestinationBlend = (Blend)System.Enum.Parse(typeof(Blend), SettingNode["ColorDestinationBlend"].InnerText);
                             oSet.ColorSourceBlend = (Blend)System.Enum.Parse(typeof(Blend), SettingNode["ColorSourceBlend"].InnerText);
-                            XmlElement bElem = (XmlElement)SettingNode["BlendFactor"];
+                            XmlElement bElem = SettingNode["BlendFactor"];
                             oSet.BlendFactor = new Color { A = byte.Parse(bElem.Attributes["A"].Value), R = byte.Parse(bElem.Attributes["R"].Value), G = byte.Parse(bElem.Attributes["G"].Value), B = byte.Parse(bElem.Attributes["B"].Value) };
                             break;
                         default:
@@ -469,7 +469,7 @@ namespace Zenvania.Solar.ParticleEffectEditor.Serialization
                     // all four attributes are read.
                     RectangleEmitterTypeSettings rSet = new RectangleEmitterTypeSettings(new RectangleF(), 0f, false);
                     RectangleF rectangle = new RectangleF();
-                    XmlElement tempRect = (XmlElement)node["Rectangle"];
+                    XmlElement tempRect = node["Rectangle"];
                     rectangle.X = float.Parse(tempRect.Attributes["X"].Value);
                     rectangle.Y = float.Parse(tempRect.Attributes["Y"].Value);
                     rectangle.Width = float.Parse(tempRect.Attributes["Width"].Value);

@@ -216,7 +216,7 @@ namespace Zenvania.Solar.ParticleEffectEditor.Serialization
         public void ConvertToEmitterSettings(out EmitterSettings s, out EmitterTypeSettings ets)
         {
             // Initialize the emitter with our max particle count
-            s = new EmitterSettings((uint)MaxParticles);
+            s = new EmitterSettings(MaxParticles);
             // MaxParticles reaches the result only through the constructor above; no assignment
             // below sets it, so it fixes the capacity at creation.
             s.TextureName = TextureName;
