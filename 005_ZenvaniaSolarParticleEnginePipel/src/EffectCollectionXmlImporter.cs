@@ -1,6 +1,5 @@
 using System.Xml;
 using Microsoft.Xna.Framework.Content.Pipeline;
-using Zenvania.Solar.ParticleEngine.Collections;
 namespace Zenvania.Solar.ParticleEngine.Pipeline
 {
     /// <summary>
@@ -15,8 +14,6 @@ namespace Zenvania.Solar.ParticleEngine.Pipeline
         /// <param name="context">The <see cref="ContentImporterContext"/> to use a context during import.</param>
         public override XmlDocument Import(string filename, ContentImporterContext context)
         {
-            EmitterCollectionInfo collectionInfo = new EmitterCollectionInfo();
-            EmitterInfo emitterInfo = new EmitterInfo();
             XmlDocument doc = new XmlDocument();
             // With no resolver, external resources the file references, such as DTDs, are not
             // fetched while loading.

@@ -206,7 +206,6 @@ namespace Zenvania.Solar.ParticleEffectEditor
 			// 0 plane.
 			if (leftButtonIsDown)
 			{
-				MouseState mousepos = Mouse.GetState();
 				Vector3 mousePos = GetMousePosition();
 
 			EmitterCollection.Position = mousePos;

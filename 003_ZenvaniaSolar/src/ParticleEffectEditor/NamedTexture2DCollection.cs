@@ -67,7 +67,6 @@ namespace Zenvania.Solar.ParticleEffectEditor
         /// <returns>index of the item removed </returns>
         public int RemoveTextureByName(string name)
         {
-            name.ToLower();
             int index = GetIndexByName(name);
             if (index > -1)
             {

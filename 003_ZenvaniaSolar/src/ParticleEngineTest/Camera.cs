@@ -70,7 +70,6 @@ namespace Zenvania.Solar.ParticleEngineTest
 		public void StrafeCameraRight()
 		{
 			StrafeCameraRight(1f);
-			return;
 		}
 
 		public void StrafeCameraRight(float multiplier)
@@ -89,7 +88,6 @@ namespace Zenvania.Solar.ParticleEngineTest
 		public void StrafeCameraLeft()
 		{
 			StrafeCameraLeft(1f);
-			return;
 		}
 
 		public void StrafeCameraLeft(float multiplier)
@@ -110,7 +108,6 @@ namespace Zenvania.Solar.ParticleEngineTest
 			this._cameraPosition += direction;
 			this._cameraTarget += direction;
 			UpdateViewMatrix();
-			return;
 		}
 
 		/// <summary>
@@ -139,7 +136,6 @@ namespace Zenvania.Solar.ParticleEngineTest
 			}
 			this._cameraPosition = cameraNext;
 			UpdateViewMatrix();
-			return;
 		}
 
 		public void RotateView(Vector2 rot)
@@ -152,7 +148,6 @@ namespace Zenvania.Solar.ParticleEngineTest
 			Vector3.Transform(ref cameraLookat, ref rotateObject, out cameraLookat);
 			this._cameraTarget = cameraLookat + this._cameraPosition;
 			UpdateViewMatrix();
-			return;
 		}
 
 		public void ZoomCamera(float multiplier)
@@ -184,7 +179,6 @@ namespace Zenvania.Solar.ParticleEngineTest
 
 			this._cameraPosition += cameraLookat * multiplier;
 			UpdateViewMatrix();
-			return;
 		}
 
 		public void UpdateMatricies()

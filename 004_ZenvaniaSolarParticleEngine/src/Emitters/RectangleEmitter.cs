@@ -211,13 +211,11 @@ namespace Zenvania.Solar.ParticleEngine.Emitters
                             // between particles, 0.05 left over and dt 0.17, the total of 0.22
                             // emits two particles and keeps 0.02.
                             float tempTimeLeftOver = timeLeftOver + dt;
-                            float tempTime = -timeLeftOver;
 
                             // The strict comparison means a total exactly equal to the interval
                             // waits for the next call.
                             while (tempTimeLeftOver > timeBetweenParticles)
                             {
-                                tempTime += timeBetweenParticles;
                                 tempTimeLeftOver -= timeBetweenParticles;
 
                                 Vector2 pos, vel;
@@ -252,11 +250,9 @@ namespace Zenvania.Solar.ParticleEngine.Emitters
             // Shares the same leftover-time accumulator as Update, so mixing the two uses one
             // running balance.
             float tempTimeLeftOver = timeLeftOver + dt;
-            float tempTime = -timeLeftOver;
 
             while (tempTimeLeftOver > timeBetweenParticles)
             {
-                tempTime += timeBetweenParticles;
                 tempTimeLeftOver -= timeBetweenParticles;
 
                 Vector2 pos, vel;
@@ -301,11 +297,9 @@ namespace Zenvania.Solar.ParticleEngine.Emitters
         public override void TriggerWithOffset(float dt, Vector2 offset)
         {
             float tempTimeLeftOver = timeLeftOver + dt;
-            float tempTime = -timeLeftOver;
 
             while (tempTimeLeftOver > timeBetweenParticles)
             {
-                tempTime += timeBetweenParticles;
                 tempTimeLeftOver -= timeBetweenParticles;
 
                 Vector2 pos, vel;
