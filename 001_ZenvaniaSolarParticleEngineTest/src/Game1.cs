@@ -184,15 +184,14 @@ namespace Zenvania.Solar.ParticleEngineTest
         /// </summary>
         private void AppendValueToSB(StringBuilder sb, int value, int index)
         {
-            int g = index;
-            string w = value.ToString();
+            int position = index;
+            string digits = value.ToString();
 
-            for (int i = 0; i < w.Length; i++)
+            for (int i = 0; i < digits.Length; i++)
             {
-                sb[g] = w[i];
-                g++;
+                sb[position] = digits[i];
+                position++;
             }
-            w = "";
         }
     }
 }

@@ -23,7 +23,7 @@ namespace Zenvania.Solar.ParticleEngine.Emitters
         //Should we rotate the velocity of the particle 
         //around the same Rotation of the Rectangle? This is only used for manual
         //Velocities, since completely automatic velocities are so 
-        //random it would have no visible gif. 
+        //random it would have no visible difference. 
         public bool RotateVelocity = false;
 
         //Constructor

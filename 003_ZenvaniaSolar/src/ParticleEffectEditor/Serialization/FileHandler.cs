@@ -16,7 +16,7 @@ namespace Zenvania.Solar.ParticleEffectEditor.Serialization
     internal static class FileHandler
     {
         /// <summary>
-        /// Writes the toolgeneratedxmlobject to file
+        /// Writes the emitter collection to file
         /// </summary>
         public static void WriteFile(string file, EmitterCollection eColl)
         {
